@@ -49,6 +49,7 @@ public class CarportMain : CarportShow
 		
 		ctrl = base.gameObject.GetComponentInChildren<ITVCtrl> ();
 		ctrl.setPressHandle (press);
+		chooseMapUI.GetComponentInChildren<ITVCtrl> (true).setPressHandle (chooseMap);
 
 		// Offer ids 2 to 5 are PurchaseManager ids, which BuyCar handles too. Each id is listed
 		// only while its content is still locked.
@@ -79,7 +80,7 @@ public class CarportMain : CarportShow
 			if (giftIndex.Count >= 1) {
 				GiftPanel.OpenGiftPanel (
 					giftIndex [UnityEngine.Random.Range (0, giftIndex.Count)],
-					new Action (BuyCar),
+					new System.Action (BuyCar),
 					null);
 			}
 		}
@@ -137,6 +138,18 @@ public class CarportMain : CarportShow
 		case 6:
 			okButtonClick (null);
 			break;		
+		}
+	}
+
+	/// <summary>
+	/// Index i on chooseMapUI starts rank i, as GameOver.next_click does; a locked rank does nothing.
+	/// </summary>
+	private void chooseMap (int index)
+	{
+		if (!Global.isRankLocked (index)) {
+			Global.rankIndex = index;
+			Global.pathIndex = Global.rankInfos [index].pathIndex;
+			Global.setRank (Global.rankInfos [index].sceneName);
 		}
 	}
 

@@ -3,13 +3,13 @@ using System;
 
 public class CoinPopupPanel : MonoBehaviour {
 
-    private Action onPurchaseConfirm;
+    private System.Action onPurchaseConfirm;
 
     /// <summary>
     /// Loads the "CoinPopupPanel" prefab under "UI Root". The callback runs only after purchase 7
     /// completes.
     /// </summary>
-    public static void OpenCoinPopupPanel(Action _onPurchaseConfirm)
+    public static void OpenCoinPopupPanel(System.Action _onPurchaseConfirm)
     {
         GameObject obj = NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("CoinPopupPanel"));
         obj.name = "CoinPopupPanel";

@@ -6,11 +6,11 @@ using System;
 /// </summary>
 public class ExitPopupPanel : MonoBehaviour {
 
-    private Action onPurchaseConfirm;
+    private System.Action onPurchaseConfirm;
 
     public UILabel time;
 
-    public static void OpenExitPopupPanel(Action _onPurchaseConfirm)
+    public static void OpenExitPopupPanel(System.Action _onPurchaseConfirm)
     {
         GameObject obj = NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("ExitPopupPanel"));
         obj.name = "ExitPopupPanel";

@@ -2,14 +2,14 @@ using UnityEngine;
 using System;
 
 public class GamePopupPanel : MonoBehaviour {
-    private Action onPurchaseConfirm;
-    private Action onClose;
+    private System.Action onPurchaseConfirm;
+    private System.Action onClose;
     
     /// <summary>
     /// Builds the popup from Resources under "UI Root". popupIsOpenning stays true until Close,
     /// which blocks GameUI's key input.
     /// </summary>
-    public static void OpenGamePopupPanel(Action _onPurchaseConfirm, Action _onClose)
+    public static void OpenGamePopupPanel(System.Action _onPurchaseConfirm, System.Action _onClose)
     {
         GameObject go = NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("GamePopupPanel"));
         go.name = "GamePopupPanel";

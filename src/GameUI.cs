@@ -138,6 +138,15 @@ public class GameUI : MonoBehaviour {
         label_rank_all.text = "/" + cars.Length.ToString();
 
         UIEventListener.Get(button_pause).onClick = ButtonPauseClick;
+        // Press 0 on the pause panel resumes.
+        pauseUI.GetComponentInChildren<ITVCtrl>(true).setPressHandle(index => {
+            if (index == 0)
+            {
+                pauseUI.SetActive(false);
+                maskUI.SetActive(false);
+                GameManager.isPaused = false;
+            }
+        });
         setCamera(Global.isThirdpenson);
 
         nos1num.text = "x" + PlayerPrefs.GetInt("nos1");
