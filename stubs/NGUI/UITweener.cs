@@ -2,7 +2,7 @@
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, Loop }
 	public Style style;
 	public float duration = 1f;
 	float time;
@@ -30,7 +30,7 @@ public abstract class UITweener : MonoBehaviour {
 		enabled = true;
 	}
 
-	// An enabled tween plays: Once stops at `to`, Loop starts over, PingPong turns back.
+	// An enabled tween plays: Once stops at `to`, Loop starts over.
 	void Update () {
 		time += Time.deltaTime;
 		float f = duration > 0 ? time / duration : 1;
@@ -39,9 +39,6 @@ public abstract class UITweener : MonoBehaviour {
 			enabled = false;
 		} else if (style == Style.Loop) {
 			f = Mathf.Repeat (f, 1);
-		} else if (style == Style.PingPong) {
-			f = Mathf.Repeat (f, 2);
-			if (f > 1) f = 2 - f;
 		}
 		Sample (f);
 	}
