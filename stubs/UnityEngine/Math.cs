@@ -14,11 +14,8 @@ namespace UnityEngine {
 		public static Vector3 zero => new Vector3 (0, 0, 0);
 		public static Vector3 one => new Vector3 (1, 1, 1);
 		public static Vector3 up => new Vector3 (0, 1, 0);
-		public static Vector3 down => new Vector3 (0, -1, 0);
 		public static Vector3 forward => new Vector3 (0, 0, 1);
-		public static Vector3 back => new Vector3 (0, 0, -1);
 		public static Vector3 right => new Vector3 (1, 0, 0);
-		public static Vector3 left => new Vector3 (-1, 0, 0);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt (sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -98,23 +95,10 @@ namespace UnityEngine {
 			return m < 1e-10f ? identity : new Quaternion (x / m, y / m, z / m, w / m);
 		}
 		public static Quaternion Inverse (Quaternion q) => new Quaternion (-q.x, -q.y, -q.z, q.w);
-		public static float Angle (Quaternion a, Quaternion b) {
-			double d = Math.Min (Math.Abs (Dot (a, b)), 1);
-			return d > 0.9999999 ? 0 : (float)(Math.Acos (d) * 360 / Math.PI);
-		}
 		public static Quaternion Lerp (Quaternion a, Quaternion b, float t) {
 			t = Mathf.Clamp01 (t);
 			float s = Dot (a, b) < 0 ? -t : t;
 			return new Quaternion (a.x * (1 - t) + b.x * s, a.y * (1 - t) + b.y * s, a.z * (1 - t) + b.z * s, a.w * (1 - t) + b.w * s).Norm ();
-		}
-		public static Quaternion Slerp (Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01 (t);
-			double d = Dot (a, b), sign = 1;
-			if (d < 0) { d = -d; sign = -1; }
-			if (d > 0.9995) return Lerp (a, b, t);
-			double th = Math.Acos (d), sa = Math.Sin ((1 - t) * th) / Math.Sin (th);
-			float sb = (float)(sign * Math.Sin (t * th) / Math.Sin (th)), fa = (float)sa;
-			return new Quaternion (a.x * fa + b.x * sb, a.y * fa + b.y * sb, a.z * fa + b.z * sb, a.w * fa + b.w * sb).Norm ();
 		}
 		public static Quaternion FromToRotation (Vector3 from, Vector3 to) {
 			Vector3 f = from.normalized, t = to.normalized;
@@ -167,7 +151,6 @@ namespace UnityEngine {
 		public static int Clamp (int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01 (float v) => Clamp (v, 0, 1);
 		public static float Lerp (float a, float b, float t) => a + (b - a) * Clamp01 (t);
-		public static float LerpAngle (float a, float b, float t) => a + DeltaAngle (a, b) * Clamp01 (t);
 		public static float MoveTowards (float a, float b, float d) => Math.Abs (b - a) <= d ? b : a + Sign (b - a) * d;
 		public static float Sin (float f) => (float)Math.Sin (f);
 		public static float Cos (float f) => (float)Math.Cos (f);
@@ -176,14 +159,8 @@ namespace UnityEngine {
 		// Halves round to even, as in Unity.
 		public static float Round (float f) => (float)Math.Round (f);
 		public static int RoundToInt (float f) => (int)Math.Round (f);
-		public static int FloorToInt (float f) => (int)Math.Floor (f);
-		public static bool Approximately (float a, float b) => Math.Abs (b - a) < Math.Max (1e-6f * Math.Max (Math.Abs (a), Math.Abs (b)), float.Epsilon * 8);
 		public static float Sign (float f) => f >= 0 ? 1 : -1;
 		public static float Repeat (float t, float length) => Clamp (t - (float)Math.Floor (t / length) * length, 0, length);
-		public static float DeltaAngle (float a, float b) {
-			float d = Repeat (b - a, 360);
-			return d > 180 ? d - 360 : d;
-		}
 	}
 
 	public struct Color {

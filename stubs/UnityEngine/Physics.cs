@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration = 5 }
-	public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum ForceMode { Force, Impulse }
+	public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeAll = 126 }
 
 	public struct LayerMask {
 		public int value;
@@ -81,11 +81,9 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity;
 		public float mass = 1;
-		public bool useGravity;
 		public RigidbodyConstraints constraints;
 		public void AddForce (Vector3 force, ForceMode mode = ForceMode.Force) {
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force *= Time.deltaTime;
-			velocity += mode == ForceMode.Force || mode == ForceMode.Impulse ? force / mass : force;
+			velocity += (mode == ForceMode.Force ? force * Time.deltaTime : force) / mass;
 		}
 	}
 
@@ -134,7 +132,6 @@ namespace UnityEngine {
 			foreach (GameObject go in Host.SceneObjects ()) {
 				Rigidbody r = go.GetComponent<Rigidbody> ();
 				if (r != null) {
-					if (r.useGravity) r.velocity += new Vector3 (0, -9.81f, 0) * Time.deltaTime;
 					if ((r.constraints & RigidbodyConstraints.FreezePosition) == 0) r.transform.position += r.velocity * Time.deltaTime;
 				}
 				cs.AddRange (go.GetComponents<Collider> ());

@@ -107,7 +107,7 @@ public class RuleTests {
 		Transform camera = Play.Find ("Camera").transform;
 		float before = camera.eulerAngles.y;
 		Play.Wait (1);
-		Assert.Equal (36, Mathf.DeltaAngle (before, camera.eulerAngles.y), 2);
+		Assert.Equal (36, (camera.eulerAngles.y - before + 360) % 360, 2);
 		Play.Key (KeyCode.Return);
 		Play.Wait (2);
 		Play.Key (KeyCode.Return);
