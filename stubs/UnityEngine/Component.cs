@@ -38,7 +38,6 @@ namespace UnityEngine {
 			foreach (Coroutine c in Host.routines)
 				if (ReferenceEquals (c.owner, this) && c.e == routine) c.done = true;
 		}
-		public void StopAllCoroutines () => Host.StopAll (this);
 	}
 
 	public class YieldInstruction {}

@@ -7,7 +7,6 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool loop, playOnAwake = true;
-		public float volume = 1;
 		public bool isPlaying { get; private set; }
 		public void Play () { isPlaying = true; }
 		public void Stop () { isPlaying = false; }
@@ -40,11 +39,9 @@ namespace UnityEngine {
 
 	public class LensFlare : Behaviour {}
 
-	public class Texture : Object {
-		public int width, height;
-	}
+	public class Texture : Object {}
 
 	public class Texture2D : Texture {
-		public Texture2D (int width, int height) { this.width = width; this.height = height; }
+		public Texture2D (int width, int height) {}
 	}
 }

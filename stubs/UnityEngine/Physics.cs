@@ -14,8 +14,6 @@ namespace UnityEngine {
 
 	public struct Bounds {
 		public Vector3 center, extents;
-		public Bounds (Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-		public Vector3 size => extents * 2;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Intersects (Bounds b) => Math.Abs (center.x - b.center.x) <= extents.x + b.extents.x
@@ -24,7 +22,6 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public float distance;
-		public Vector3 point;
 		public Collider collider;
 		// The rigidbody's transform if the collider has one, else the collider's.
 		public Transform transform { get {
@@ -102,7 +99,7 @@ namespace UnityEngine {
 					float t = c.enabled ? Enter (c.bounds, origin, d) : -1;
 					if (t >= 0 && t <= maxDistance && (!hit || t < hitInfo.distance)) {
 						hit = true;
-						hitInfo = new RaycastHit { distance = t, point = origin + d * t, collider = c };
+						hitInfo = new RaycastHit { distance = t, collider = c };
 					}
 				}
 			}

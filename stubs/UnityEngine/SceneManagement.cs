@@ -4,7 +4,6 @@ namespace UnityEngine {
 		internal string scene;
 		public bool allowSceneActivation = true;
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1 : 0.9f;
 	}
 }
 
