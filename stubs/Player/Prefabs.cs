@@ -60,17 +60,18 @@ public static partial class Scenes {
 		Host.AddResource (p.name, p);
 	}
 
-	// A car: body (with a renderer and the collider) and the wheels that Car turns, on the car layer.
+	// A car: body (with a renderer), its root with the collider and the wheels that Car turns, on the
+	// car layer. The collider sits three levels below the car, where Barrel looks for the role tag.
 	static GameObject Car (string name) {
-		GameObject c = Host.Prefab (name), body = Go ("body", c), w = Go ("wheel", body);
+		GameObject c = Host.Prefab (name), body = Go ("body", c), root = Go ("root", body), w = Go ("wheel", root);
 		Go ("FL", Go ("DIR_FL", w));
 		Go ("FR", Go ("DIR_FR", w));
 		Go ("RL", w);
 		Go ("RR", w);
-		BoxCollider box = Add<BoxCollider> (body, "carcollider");
+		BoxCollider box = Add<BoxCollider> (root, "carcollider");
 		box.size = new Vector3 (2, 1, 4.7f);
 		body.AddComponent<MeshRenderer> ();
-		c.layer = body.layer = box.gameObject.layer = 9;
+		c.layer = body.layer = root.layer = box.gameObject.layer = 9;
 		return c;
 	}
 }

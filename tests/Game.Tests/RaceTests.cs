@@ -49,6 +49,7 @@ public class RaceTests {
 		Assert.True (Until (() => Play.Find ("gameOverUI")));
 		Assert.Null (Play.Find ("gameUI"));
 		Assert.Equal (2, Play.Role.roundCount);
+		Assert.DoesNotContain ("exception:", Play.Log.ToString ());
 	}
 
 	[Fact]
