@@ -71,7 +71,7 @@ public static partial class Scenes {
 		BoxCollider box = Add<BoxCollider> (root, "carcollider");
 		box.size = new Vector3 (2, 1, 4.7f);
 		body.AddComponent<MeshRenderer> ();
-		c.layer = body.layer = root.layer = box.gameObject.layer = 9;
+		c.layer = body.layer = box.gameObject.layer = 9;
 		return c;
 	}
 }
