@@ -11,7 +11,7 @@ public class AutoActive : MonoBehaviour {
 	}
     void OnDisable()
     {
-        StopCoroutine(Hide());
+        StopAllCoroutines();
     }
     /// <summary>
     /// Activates hide once, delay seconds after the component is enabled.

@@ -377,7 +377,8 @@ public class Car : MonoBehaviour
 			soundCtrl.Accelerate(true,1);
 		}else{
 			nos1SpeedRate = 1f;
-			soundCtrl.Accelerate(false,0);
+			if(highSpeedRate == 1f)
+				soundCtrl.Accelerate(false,0);
 		}
 	}
 
@@ -390,7 +391,8 @@ public class Car : MonoBehaviour
 			soundCtrl.Accelerate(true,1);
 		}else{
 						nos2SpeedRate = 1f;
-						soundCtrl.Accelerate(false,0);
+						if(highSpeedRate == 1f && nos1SpeedRate == 1f)
+							soundCtrl.Accelerate(false,0);
 		}
 	}
 

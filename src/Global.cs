@@ -661,6 +661,7 @@ public class Global: MonoBehaviour {
 			yield return null;
 		}
 		fs1 = new MemoryStream(www.bytes);
+		www.Dispose();
 	}
 	private IEnumerator openFile2(string fileName)
 	{
@@ -673,6 +674,7 @@ public class Global: MonoBehaviour {
 			yield return null;
 		}
 		fs2 = new MemoryStream(www.bytes);
+		www.Dispose();
 	}
 	
 	private IEnumerator openFile3(string fileName)
@@ -686,6 +688,7 @@ public class Global: MonoBehaviour {
 			yield return null;
 		}
 		fs3 = new MemoryStream(www.bytes);
+		www.Dispose();
 	}
 
 	public static int readJavaShort(BinaryReader br)

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The car's boost sound. Car reports each boost every frame; the sound plays while any is on and
-/// sound is open, and stops for good on close.
+/// The car's boost sound. Car reports the boost every frame; the sound plays while the last report is
+/// on and sound is open, and stops for good on close.
 /// </summary>
 public class Sound : MonoBehaviour
 {
@@ -19,7 +19,7 @@ public class Sound : MonoBehaviour
 
 	public void Accelerate(bool on, int level)
 	{
-		this.on |= on;
+		this.on = on;
 	}
 
 	void LateUpdate()

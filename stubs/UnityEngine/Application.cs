@@ -52,7 +52,7 @@ namespace UnityEngine {
 	}
 
 	// Reads a local file at once: "jar:file://A!/B" reads A/B, "file://P" reads P.
-	public class WWW {
+	public class WWW : IDisposable {
 		public byte[] bytes { get; }
 		public bool isDone => true;
 		public WWW (string url) {
@@ -60,6 +60,7 @@ namespace UnityEngine {
 			else if (url.StartsWith ("file://")) url = url.Substring (7);
 			bytes = File.ReadAllBytes (url);
 		}
+		public void Dispose () {}
 	}
 
 	[AttributeUsage (AttributeTargets.Field)]

@@ -34,9 +34,9 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		public Coroutine StartCoroutine (IEnumerator routine) => Host.Start (this, routine);
-		public void StopCoroutine (IEnumerator routine) {
+		public void StopAllCoroutines () {
 			foreach (Coroutine c in Host.routines)
-				if (ReferenceEquals (c.owner, this) && c.e == routine) c.done = true;
+				if (ReferenceEquals (c.owner, this)) c.done = true;
 		}
 	}
 

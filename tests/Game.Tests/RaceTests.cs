@@ -59,6 +59,7 @@ public class RaceTests {
 		Play.Key (KeyCode.UpArrow);
 		Assert.Equal ("x9", Play.Text ("nos1num"));
 		Assert.Equal (72 * 1.5f, role.speed_max);
+		Assert.True (role.GetComponent<AudioSource> ().isPlaying);
 		Play.Key (KeyCode.DownArrow);
 		Assert.Equal ("x6", Play.Text ("nos2num"));
 		Assert.Equal (72 * 1.5f * 2.5f, role.speed_max);
