@@ -37,7 +37,7 @@ public class Barrel : MonoBehaviour
                     GameUI.me.UpdateHp();
                 }
                 CameraShake.instance.StartShake(0.5f, 0.5f);
-                GameObject o = GameObject.Instantiate(explosion) as GameObject;
+                GameObject o = GameObject.Instantiate(explosion);
                 // Parented to the player car so the explosion moves with it, placed behind and
                 // above the car origin.
                 o.transform.parent = GameUI.me.role.transform;

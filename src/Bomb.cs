@@ -52,7 +52,7 @@ public class Bomb : MonoBehaviour {
                     car.injureTime = 1f;
 
                 }
-				GameObject wx = GameObject.Instantiate(hitEffect_prefab)as GameObject;
+				GameObject wx = GameObject.Instantiate(hitEffect_prefab);
 				wx.transform.position = transform.position;
 				Destroy(wx, 2);
 				Destroy(gameObject);

@@ -24,7 +24,7 @@ public class BuyAllCarsPopupPanel : MonoBehaviour
         // Only Close clears this flag.
         Global.popupIsOpenning = true;
         ITVCtrl itv = gameObject.GetComponentInChildren<ITVCtrl>();
-        itv.setPressHandle(new ITVCtrl.PressHandle(Press));
+        itv.setPressHandle(Press);
     }
 
     /// <summary>

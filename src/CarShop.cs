@@ -45,7 +45,7 @@ public class CarShop : MonoBehaviour {
 		cars = new GameObject[carsPrefab.Length];
 		for(int i = 0; i < carsPrefab.Length; i ++)
 		{
-			cars[i] = (GameObject)Instantiate(carsPrefab[i]);
+			cars[i] = Instantiate(carsPrefab[i]);
 			cars[i].SetActive(false);
 			cars[i].name = carsPrefab[i].name;
 		}

@@ -47,7 +47,7 @@ public class CarportMain : CarportShow
 		UIEventListener.Get (okButton).onClick = okButtonClick;
 		UIEventListener.Get (buyButton).onClick = buyButtonPress;
 		
-		ctrl = base.gameObject.GetComponentInChildren<ITVCtrl> ();
+		ctrl = gameObject.GetComponentInChildren<ITVCtrl> ();
 		ctrl.setPressHandle (press);
 		chooseMapUI.GetComponentInChildren<ITVCtrl> (true).setPressHandle (chooseMap);
 
@@ -80,7 +80,7 @@ public class CarportMain : CarportShow
 			if (giftIndex.Count >= 1) {
 				GiftPanel.OpenGiftPanel (
 					giftIndex [UnityEngine.Random.Range (0, giftIndex.Count)],
-					new System.Action (BuyCar),
+					BuyCar,
 					null);
 			}
 		}

@@ -22,7 +22,7 @@ public class CoinPopupPanel : MonoBehaviour {
     {
         // Other screens ignore back keys while this flag is set. Close clears it.
         Global.popupIsOpenning = true;
-        ITVCtrl script = base.gameObject.GetComponentInChildren<ITVCtrl> ();
+        ITVCtrl script = gameObject.GetComponentInChildren<ITVCtrl> ();
         script.setPressHandle (Press);
     }
 
@@ -50,7 +50,7 @@ public class CoinPopupPanel : MonoBehaviour {
     public void Close ()
     {
 		Global.popupIsOpenning = false;
-        GameObject.DestroyImmediate(base.gameObject);
+        GameObject.DestroyImmediate(gameObject);
     }
 
     void Update ()

@@ -22,7 +22,7 @@ public class ExitPopupPanel : MonoBehaviour {
     private void Init ()
     {
 		Global.popupIsOpenning = true;
-        ITVCtrl script = base.gameObject.GetComponentInChildren<ITVCtrl> ();
+        ITVCtrl script = gameObject.GetComponentInChildren<ITVCtrl> ();
         script.setPressHandle (Press);
     }
     
@@ -53,7 +53,7 @@ public class ExitPopupPanel : MonoBehaviour {
             PlayerPrefs.GetInt("car7") == 0 || 
             PlayerPrefs.GetInt("car8") == 0) {
             BuyAllCarsPopupPanel.OpenBuyAllCarsPopupPanel(onPurchaseConfirm);
-            GameObject.DestroyImmediate(base.gameObject);
+            GameObject.DestroyImmediate(gameObject);
         }
         else {
             Application.Quit ();
@@ -63,7 +63,7 @@ public class ExitPopupPanel : MonoBehaviour {
     public void Close ()
     {
 		Global.popupIsOpenning = false;
-        GameObject.DestroyImmediate(base.gameObject);
+        GameObject.DestroyImmediate(gameObject);
     }
     
     void Update ()

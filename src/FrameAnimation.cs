@@ -23,7 +23,7 @@ public class FrameAnimation : MonoBehaviour {
 	/// through playSound.
 	/// </summary>
 	void Awake() {	
-		sound = base.gameObject.AddComponent<AudioSource>();
+		sound = gameObject.AddComponent<AudioSource>();
 		sound.loop = false;	
 		sound.playOnAwake = false;
 	}

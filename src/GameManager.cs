@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour {
 		}
         //此处控制玩家的车型
 		int carIndex = carInfo[0];
-		role = (GameObject)Instantiate(cars_prefab[carIndex]);
+		role = Instantiate(cars_prefab[carIndex]);
 		role.AddComponent<RoleCtrl>();
 		role.AddComponent<Sound>();
 		role.AddComponent<Car>();
@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour {
 			// The integer Random.Range excludes its upper bound, so rivals use indices
 			// 0..Length-2. With 8 prefabs that is 0..6.
 			int _carIndex = Random.Range(0, cars_prefab.Length - 1);
-			GameObject go = (GameObject)Instantiate (cars_prefab[_carIndex]);
+			GameObject go = Instantiate (cars_prefab[_carIndex]);
 			go.AddComponent<CPUCtrl> ();
 			go.AddComponent<Sound> ();
 			go.AddComponent<Car> ();
@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour {
         mc.AdjustCamera(role);
 		GameUI gameUI = GameObject.Find ("UI Root").GetComponent<GameUI>();
 		gameUI.role = role.GetComponent<Car> ();
-		rounds = (int)Global.rankInfos [Global.rankIndex].rounds;
+		rounds = Global.rankInfos [Global.rankIndex].rounds;
 	}
 
     void initCoin(int path)
@@ -342,7 +342,7 @@ public class GameManager : MonoBehaviour {
 		// what lets Find locate it next time.
 		Transform t = teamp.gameObject.transform.Find("defend");
 		if(t == null){
-            GameObject defend = (GameObject)Instantiate(me.defend_prefab);
+            GameObject defend = Instantiate(me.defend_prefab);
 			defend.transform.parent = teamp.gameObject.transform;
 			defend.transform.localPosition = defendPos;
 			defend.transform.localEulerAngles = Vector3.zero;

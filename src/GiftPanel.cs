@@ -29,11 +29,10 @@ public class GiftPanel : MonoBehaviour
 		// 初始化背景
 		giftBg.mainTexture = giftBgs[giftIndex - 2];
 		//初始化遥控器
-		ITVCtrl.PressHandle handle = new ITVCtrl.PressHandle(Press);
 		ITVCtrl itvCtrl = gameObject.GetComponentInChildren<ITVCtrl>();
 		// The panel's own ITVCtrl is enabled after any menu ITVCtrl, so it is last in the focus
 		// list and takes remote input while open.
-		itvCtrl.setPressHandle(handle);
+		itvCtrl.setPressHandle(Press);
 	}
 
 	//按钮按压事件处理函数

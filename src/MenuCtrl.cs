@@ -7,9 +7,8 @@ public class MenuCtrl : MonoBehaviour{
 	void Awake()
 	{
 		//遥控器
-		ITVCtrl.PressHandle handle = new ITVCtrl.PressHandle(press);
 		ITVCtrl itvCtrl = gameObject.GetComponentInChildren<ITVCtrl>();
-		itvCtrl.setPressHandle(handle);
+		itvCtrl.setPressHandle(press);
 
 		// Loads the save before seeding first-run values, so the settings below apply only on a
 		// fresh install.
