@@ -86,7 +86,6 @@ public class ExitPopupPanel : MonoBehaviour {
     /// </summary>
     string FormatSecondsToTimeString (float mileseconds)
     {
-        string text;        
         string min = (int)mileseconds / 60 < 10 ? "0" + (int)mileseconds / 60 :((int)mileseconds / 60).ToString ();
         string second = (int)mileseconds % 60 < 10 ? "0" + (int)mileseconds % 60 : ((int)mileseconds % 60).ToString ();  
         string temp = "000";          
@@ -99,8 +98,7 @@ public class ExitPopupPanel : MonoBehaviour {
                 temp = split[1] + (split[1].Length == 1 ? "00" : "0");
             }
         }
-        text =  min + ":" + second + ":" + temp;  
-        return text;
+        return min + ":" + second + ":" + temp;
     }
 
 }

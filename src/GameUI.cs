@@ -274,8 +274,7 @@ public class GameUI : MonoBehaviour {
 
     void UpdateSpeed()
     {
-        int temp = (int)(role.speed / 1);
-        label_speed_num.text = temp.ToString();
+        label_speed_num.text = ((int)(role.speed / 1)).ToString();
     }
 
     void UpdateRound()

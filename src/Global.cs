@@ -650,12 +650,10 @@ public class Global: MonoBehaviour {
 	
 	private IEnumerator openFile1(string fileName)
 	{
-		string path = string.Empty;
 		// Reads from inside the Android APK's assets folder, so this path only works on Android
 		// builds.
-		path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
+		string path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
 		WWW www = new WWW(path);
-		byte[] b = www.bytes;
 		while (!www.isDone)
 		{
 			yield return null;
@@ -665,10 +663,8 @@ public class Global: MonoBehaviour {
 	}
 	private IEnumerator openFile2(string fileName)
 	{
-		string path = string.Empty;
-		path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
+		string path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
 		WWW www = new WWW(path);
-		byte[] b = www.bytes;
 		while (!www.isDone)
 		{
 			yield return null;
@@ -679,10 +675,8 @@ public class Global: MonoBehaviour {
 	
 	private IEnumerator openFile3(string fileName)
 	{
-		string path = string.Empty;
-		path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
+		string path = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
 		WWW www = new WWW(path);
-		byte[] b = www.bytes;
 		while (!www.isDone)
 		{
 			yield return null;
