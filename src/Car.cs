@@ -77,7 +77,7 @@ public class Car : MonoBehaviour
 		carCtrl = GetComponent<CarCtrl>();
 		// Unboosted top speed. SpeedUp rebuilds speed_max from it every frame, so boost
 		// multipliers never compound across frames.
-		speedMax_src = speed_max * 1f;
+		speedMax_src = speed_max * Global.SPEED_SCALE;
 		// Wheel paths differ between car models, so each is looked up both with and without a root
 		// node.
 		body = transform.Find("body").gameObject;

@@ -244,19 +244,19 @@ public class GameManager : MonoBehaviour {
 	public static  void useItem(GameObject user, int itemId){
 		// Known ids are 1, 2, 3, 5 and 6. Any other id, including 4, does nothing.
 		switch(itemId){
-			case 1:
+			case Global.ITEM_SPEED:
 				speedUp(user);
 				break;
-			case 2:
+			case Global.ITEM_MISSILE:
 				shot(user);
 				break;
-			case 3:
+			case Global.ITEM_DEFEND:
 				defend(user);
 				break;
-            case 5:
+            case Global.ITEM_SPEED_LOW:
                 nos1(user);
                 break;
-            case 6:
+            case Global.ITEM_SPEED_HIGH:
                 nos2(user);
                 break;
         }

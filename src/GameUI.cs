@@ -203,7 +203,7 @@ public class GameUI : MonoBehaviour {
             s--;
             PlayerPrefs.SetInt("nos1", s);
             nos1num.text = "x" + PlayerPrefs.GetInt("nos1");
-            GameManager.useItem(roleCar, 5);
+            GameManager.useItem(roleCar, Global.ITEM_SPEED_LOW);
         }
         else
         {
@@ -242,7 +242,7 @@ public class GameUI : MonoBehaviour {
             s--;
             PlayerPrefs.SetInt("nos2", s);
             nos2num.text = "x" + PlayerPrefs.GetInt("nos2");
-            GameManager.useItem(roleCar, 6);
+            GameManager.useItem(roleCar, Global.ITEM_SPEED_HIGH);
         }
         else
         {
@@ -274,7 +274,7 @@ public class GameUI : MonoBehaviour {
 
     void UpdateSpeed()
     {
-        label_speed_num.text = ((int)(role.speed / 1)).ToString();
+        label_speed_num.text = ((int)(role.speed / Global.SPEED_SCALE)).ToString();
     }
 
     void UpdateRound()
