@@ -37,13 +37,13 @@ public class Barrel : MonoBehaviour
                     GameUI.me.UpdateHp();
                 }
                 CameraShake.instance.StartShake(0.5f, 0.5f);
-                GameObject o = GameObject.Instantiate(explosion);
+                GameObject effect = GameObject.Instantiate(explosion);
                 // Parented to the player car so the explosion moves with it, placed behind and
                 // above the car origin.
-                o.transform.parent = GameUI.me.role.transform;
-                o.transform.localPosition = new Vector3(0, 0.9f, -1.75f);
-                o.transform.localEulerAngles = Vector3.zero;
-                Destroy(o,2f);
+                effect.transform.parent = GameUI.me.role.transform;
+                effect.transform.localPosition = new Vector3(0, 0.9f, -1.75f);
+                effect.transform.localEulerAngles = Vector3.zero;
+                Destroy(effect,2f);
 				curRigid.constraints = RigidbodyConstraints.None;
 				// The push is horizontal, away from the hitting collider because both points share
 				// its y, plus a random upward kick.

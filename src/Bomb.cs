@@ -52,9 +52,9 @@ public class Bomb : MonoBehaviour {
                     car.injureTime = 1f;
 
                 }
-				GameObject wx = GameObject.Instantiate(hitEffect_prefab);
-				wx.transform.position = transform.position;
-				Destroy(wx, 2);
+				GameObject effect = GameObject.Instantiate(hitEffect_prefab);
+				effect.transform.position = transform.position;
+				Destroy(effect, 2);
 				Destroy(gameObject);
 				break;
 			}

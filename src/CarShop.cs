@@ -78,8 +78,8 @@ public class CarShop : MonoBehaviour {
 	
 
 	void Update () {
-		float maxSpeed = .5f;
-		showTime = Mathf.Min (showTime + Time.deltaTime, maxSpeed);
+		float maxShowTime = .5f;
+		showTime = Mathf.Min (showTime + Time.deltaTime, maxShowTime);
 		if (Input.GetKeyDown (KeyCode.Escape) || Input.GetKeyDown (KeyCode.Backspace) || Input.GetKeyDown (KeyCode.Menu) || Input.GetMouseButtonDown(1)) {
 			if(!Global.popupIsOpenning) {
 				backButtonClick(null);

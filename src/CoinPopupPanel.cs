@@ -22,8 +22,8 @@ public class CoinPopupPanel : MonoBehaviour {
     {
         // Other screens ignore back keys while this flag is set. Close clears it.
         Global.popupIsOpenning = true;
-        ITVCtrl script = gameObject.GetComponentInChildren<ITVCtrl> ();
-        script.setPressHandle (Press);
+        ITVCtrl ctrl = gameObject.GetComponentInChildren<ITVCtrl> ();
+        ctrl.setPressHandle (Press);
     }
 
     public void Press (int index)

@@ -22,8 +22,8 @@ public class ExitPopupPanel : MonoBehaviour {
     private void Init ()
     {
 		Global.popupIsOpenning = true;
-        ITVCtrl script = gameObject.GetComponentInChildren<ITVCtrl> ();
-        script.setPressHandle (Press);
+        ITVCtrl ctrl = gameObject.GetComponentInChildren<ITVCtrl> ();
+        ctrl.setPressHandle (Press);
     }
     
     public void Press (int index)
@@ -84,21 +84,21 @@ public class ExitPopupPanel : MonoBehaviour {
     /// string, padded with zeros. 75.5 gives "01:15:500", and 60 gives "01:00:000". Minutes do not
     /// roll into hours.
     /// </summary>
-    string FormatSecondsToTimeString (float mileseconds)
+    string FormatSecondsToTimeString (float seconds)
     {
-        string min = (int)mileseconds / 60 < 10 ? "0" + (int)mileseconds / 60 :((int)mileseconds / 60).ToString ();
-        string second = (int)mileseconds % 60 < 10 ? "0" + (int)mileseconds % 60 : ((int)mileseconds % 60).ToString ();  
-        string temp = "000";          
-        string[] split = mileseconds.ToString().Split(new char[]{ '.' });
+        string min = (int)seconds / 60 < 10 ? "0" + (int)seconds / 60 :((int)seconds / 60).ToString ();
+        string second = (int)seconds % 60 < 10 ? "0" + (int)seconds % 60 : ((int)seconds % 60).ToString ();  
+        string fraction = "000";          
+        string[] split = seconds.ToString().Split(new char[]{ '.' });
         if(split.Length > 1) {
             if(split[1].Length >= 3) {
-                temp = mileseconds.ToString ().Split (new char[]{ '.' })[1].Substring (0, 3);
+                fraction = seconds.ToString ().Split (new char[]{ '.' })[1].Substring (0, 3);
             } 
             else {
-                temp = split[1] + (split[1].Length == 1 ? "00" : "0");
+                fraction = split[1] + (split[1].Length == 1 ? "00" : "0");
             }
         }
-        return min + ":" + second + ":" + temp;
+        return min + ":" + second + ":" + fraction;
     }
 
 }

@@ -336,14 +336,14 @@ public class GameManager : MonoBehaviour {
 	private static void defend(GameObject user){
 		//创建保护罩
 		float supertime = 10;	//总计10s
-        Car teamp = user.GetComponent<Car>();
-        teamp.superTime = supertime;
+        Car car = user.GetComponent<Car>();
+        car.superTime = supertime;
 		// An existing shield child is reused instead of stacking a new one. The name set below is
 		// what lets Find locate it next time.
-		Transform t = teamp.gameObject.transform.Find("defend");
+		Transform t = car.gameObject.transform.Find("defend");
 		if(t == null){
             GameObject defend = Instantiate(me.defend_prefab);
-			defend.transform.parent = teamp.gameObject.transform;
+			defend.transform.parent = car.gameObject.transform;
 			defend.transform.localPosition = defendPos;
 			defend.transform.localEulerAngles = Vector3.zero;
 			defend.name = "defend";

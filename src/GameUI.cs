@@ -82,8 +82,8 @@ public class GameUI : MonoBehaviour {
             mc.heightDamping = 10;
             mc.targetVeiw = 80;
 
-            MeshRenderer[] Mr = roleCar.GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer m in Mr)
+            MeshRenderer[] renderers = roleCar.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer m in renderers)
             {
                 m.enabled = true;
             }
@@ -95,8 +95,8 @@ public class GameUI : MonoBehaviour {
             mc.distance = 0.1f;
             mc.heightDamping = 100;
             mc.targetVeiw = 60;
-            MeshRenderer[] Mr = roleCar.GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer m in Mr)
+            MeshRenderer[] renderers = roleCar.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer m in renderers)
             {
                 m.enabled = false;
             }
